@@ -146,7 +146,7 @@ namespace RevitEstimate.PlumbingModule
                 AddItem(57, "Providing and fixing Rain Water outlet cowls / Rain water heads at terrace level", "Each", 4);
                 AddItem(58, "Construction of Brick Masonry inspection chamber / Manhole with RCC cover", "Each", 2);
 
-                ws.Columns.AutoFit();
+                ws.Cells.AutoFitColumns();
                 // The workbook is written only after every row is filled; an existing file at
                 // filePath is overwritten.
                 File.WriteAllBytes(filePath, package.GetAsByteArray());

@@ -5,17 +5,13 @@ namespace Autodesk.Revit.DB.Steel
     using System.Runtime.InteropServices;
     using System.Runtime.InteropServices.ComTypes;
     using Autodesk.Revit.Attributes;
-    using Autodesk.Revit.ComAPI;
-    using Autodesk.Revit.ComAPI.Proxy;
     using Autodesk.Revit.DB;
     using Autodesk.Revit.DB.ExternalService;
-    using Autodesk.Revit.DB.Macros;
     using Autodesk.Revit.Proxy;
     using Autodesk.Revit.Proxy.DB;
     using Autodesk.Revit.Proxy.DB.Steel;
     using Autodesk.Revit.Proxy.UI;
     using Autodesk.Revit.UI;
-    using Autodesk.Windows;
 
     /// <summary>
     /// Wraps a native geometry-data proxy; the proxy is the only state, and every member reads it
