@@ -55,7 +55,7 @@ namespace RevitEstimate.Calculators
             {
                 // Shows a modal dialog, so this calculator must run on the UI thread and blocks
                 // until dismissed.
-                MessageBox.Show("Warning: Room tags / Rooms are not found in the Revit model! Please tag the rooms before generating Item 2 estimate.", "Room Tag Missing", MessageBoxButton.OK, MessageBoxImage.Warning);
+                ShowRoomsMissingWarning();
                 
                 rows.Add(new Models.EstimateRowModel
                 {
@@ -115,6 +115,15 @@ namespace RevitEstimate.Calculators
             }
 
             return rows;
+        }
+
+        /// <summary>
+        /// The one window call, kept in its own method so that the quantities can be worked out
+        /// where WPF is not loaded.
+        /// </summary>
+        private static void ShowRoomsMissingWarning()
+        {
+            MessageBox.Show("Warning: Room tags / Rooms are not found in the Revit model! Please tag the rooms before generating Item 2 estimate.", "Room Tag Missing", MessageBoxButton.OK, MessageBoxImage.Warning);
         }
 
         /// <summary>
