@@ -7,13 +7,14 @@ namespace HostExample
 {
     /// <summary>
     /// Does what the host does: opens a model and runs the add-in command named on the command
-    /// line (civil, plumbing or electrical).
+    /// line (civil, plumbing or electrical), or, with "api", calls part 002's wrappers.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
             string mode = args.Length > 0 ? args[0] : "civil";
+            if (mode == "api") return ApiHost.Run();
             IExternalCommand command;
             switch (mode)
             {
@@ -21,7 +22,7 @@ namespace HostExample
                 case "plumbing": command = new PlumbingEstimateCommand(); break;
                 case "electrical": command = new ElectricalEstimateCommand(); break;
                 default:
-                    Console.Error.WriteLine("usage: HostExample.exe civil|plumbing|electrical");
+                    Console.Error.WriteLine("usage: HostExample.exe civil|plumbing|electrical|api");
                     return 2;
             }
 

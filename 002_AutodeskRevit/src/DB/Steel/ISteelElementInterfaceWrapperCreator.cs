@@ -24,7 +24,7 @@ namespace Autodesk.Revit.DB.Steel
         ///</summary>
         ///<param name="interfaceObject">Some interface object that is supposed to be an instance of the current interface.</param>
         ///<returns>A managed wrapper for a native object with ++Proxy end, otherwise null.</returns>
-        public virtual ProxyInterfaceBase createManagedWrapper(object interfaceObject)
+        public override ProxyInterfaceBase createManagedWrapper(object interfaceObject)
         {
             // Objects that do not implement ISteelElement produce null rather than an exception.
             ISteelElement managedInstance = (interfaceObject as ISteelElement);

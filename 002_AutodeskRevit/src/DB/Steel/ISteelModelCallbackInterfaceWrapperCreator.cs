@@ -18,7 +18,7 @@ namespace Autodesk.Revit.DB.Steel
         /// <summary>
         /// Returns null for objects that do not implement ISteelModelCallback.
         /// </summary>
-        public virtual ProxyInterfaceBase createManagedWrapper(object interfaceObject)
+        public override ProxyInterfaceBase createManagedWrapper(object interfaceObject)
         {
             ISteelModelCallback managedInstance = interfaceObject as ISteelModelCallback;
             if (managedInstance != null)

@@ -25,7 +25,7 @@ namespace Autodesk.Revit.DB.Structure
         ///</summary>
         ///<param name="interfaceObject">Some interface object that is supposed to be an instance of the current interface.</param>
         ///<returns>A managed wrapper for a native object with ++Proxy end, otherwise null.</returns>
-        public virtual ProxyInterfaceBase createManagedWrapper(object interfaceObject)
+        public override ProxyInterfaceBase createManagedWrapper(object interfaceObject)
         {
             // Objects that do not implement the interface fall through to a null result rather
             // than an exception.

@@ -1,0 +1,37 @@
+using Autodesk.Revit.DB.Steel;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+
+namespace Autodesk.Revit
+{
+    /// <summary>
+    /// Registers the creator of each interface that the host wraps, once, in the manner of
+    /// SteelModelCallback: the static constructor runs the registration the first time this type is
+    /// used.
+    /// </summary>
+    internal class ManagedWrapperCreators
+    {
+        /// <summary>
+        /// Guards against a second registration, which would replace every creator in the map.
+        /// </summary>
+        private static bool s_registered = false;
+
+        internal static void Register()
+        {
+            if (!s_registered)
+            {
+                IModelessUIInterfaceWrapperCreator.create();
+                IHoleDefinitionServerInterfaceWrapperCreator.create();
+                IModifyConnectionParametersServerInterfaceWrapperCreator.create();
+                IFramingProfileServerInterfaceWrapperCreator.create();
+                s_registered = true;
+            }
+            return;
+        }
+
+        static ManagedWrapperCreators()
+        {
+            Register();
+        }
+    }
+}
