@@ -7,7 +7,7 @@ namespace Autodesk.Revit
     /// <summary>
     /// Registers the creator of each interface that the host wraps, once, in the manner of
     /// SteelModelCallback: the static constructor runs the registration the first time this type is
-    /// used.
+    /// used. SteelModelCallback registers its own creator, once, when it is first touched here.
     /// </summary>
     internal class ManagedWrapperCreators
     {
@@ -24,8 +24,10 @@ namespace Autodesk.Revit
                 IHoleDefinitionServerInterfaceWrapperCreator.create();
                 IModifyConnectionParametersServerInterfaceWrapperCreator.create();
                 IFramingProfileServerInterfaceWrapperCreator.create();
+                ISteelElementInterfaceWrapperCreator.create();
                 s_registered = true;
             }
+            SteelModelCallback.RegisterISteelModelCallback();
             return;
         }
 

@@ -1,26 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.Proxy.DB;
+using Autodesk.Revit.Proxy.DB.Steel;
+using Autodesk.Revit.Proxy.DB.Structure;
 
 namespace Autodesk.Revit.Toolbox
 {
     /// <summary>
-    /// Conversions between the native side's proxies and the public API classes; null stays null.
+    /// Conversions between the native side's proxies and the public API classes. Values are
+    /// copied, service data is wrapped, and null stays null.
     /// </summary>
     internal static class Convert
     {
-        internal static void Proxy2API(Proxy.DB.Structure.HoleDefinitionServiceDataProxy proxy, out HoleDefinitionServiceData data)
+        internal static void Proxy2API(HoleDefinitionServiceDataProxy proxy, out HoleDefinitionServiceData data)
         {
             data = proxy == null ? null : new HoleDefinitionServiceData(proxy);
         }
 
-        internal static void Proxy2API(Proxy.DB.Structure.ModifyConnectionParametersServiceDataProxy proxy, out ModifyConnectionParametersServiceData data)
+        internal static void Proxy2API(ModifyConnectionParametersServiceDataProxy proxy, out ModifyConnectionParametersServiceData data)
         {
             data = proxy == null ? null : new ModifyConnectionParametersServiceData(proxy);
         }
 
-        internal static void Proxy2API(Proxy.DB.Steel.FramingProfileServiceDataProxy proxy, out FramingProfileServiceData data)
+        internal static void Proxy2API(FramingProfileServiceDataProxy proxy, out FramingProfileServiceData data)
         {
             data = proxy == null ? null : new FramingProfileServiceData(proxy);
+        }
+
+        internal static void Proxy2API(SteelElementGeometryDataProxy proxy, out SteelElementGeometryData data)
+        {
+            data = proxy == null ? null : new SteelElementGeometryData(proxy);
+        }
+
+        internal static void Proxy2API(TransformProxy proxy, out Transform transform)
+        {
+            transform = ToAPI(proxy);
+        }
+
+        internal static void Proxy2API(XYZProxy proxy, out XYZ point)
+        {
+            point = ToAPI(proxy);
+        }
+
+        internal static void Proxy2API(ElementIdProxy proxy, out ElementId id)
+        {
+            id = ToAPI(proxy);
+        }
+
+        internal static void Proxy2API(ParameterValueProxy proxy, out ParameterValue value)
+        {
+            value = ToAPI(proxy);
+        }
+
+        internal static void API2Proxy(IList<Guid> ids, out IList<Guid> converted)
+        {
+            converted = Copy(ids, id => id);
+        }
+
+        internal static void API2Proxy(IList<int> keys, out IList<int> converted)
+        {
+            converted = Copy(keys, key => key);
+        }
+
+        internal static void API2Proxy(IList<ElementId> ids, out IList<ElementIdProxy> converted)
+        {
+            converted = Copy(ids, ToProxy);
+        }
+
+        internal static void API2Proxy(IDictionary<Guid, XYZ> points, out IDictionary<Guid, XYZProxy> converted)
+        {
+            converted = Copy(points, id => id, ToProxy);
+        }
+
+        internal static DocumentProxy ToProxy(Document document) => document?.getProxy();
+
+        internal static ElementIdProxy ToProxy(ElementId id) => id?.getProxy();
+
+        internal static XYZProxy ToProxy(XYZ point) => point?.getProxy();
+
+        internal static ReferenceProxy ToProxy(Reference reference) => reference?.getProxy();
+
+        internal static CurveLoopProxy ToProxy(CurveLoop loop) => loop?.getProxy();
+
+        internal static SteelElementGeometryHistoryDataProxy ToProxy(SteelElementGeometryHistoryData data) => data?.getProxy();
+
+        internal static Document ToAPI(DocumentProxy proxy) => proxy?.Document;
+
+        internal static ElementId ToAPI(ElementIdProxy proxy) => proxy == null ? null : new ElementId(proxy.Value);
+
+        internal static XYZ ToAPI(XYZProxy proxy) => proxy == null ? null : new XYZ(proxy.X, proxy.Y, proxy.Z);
+
+        internal static Transform ToAPI(TransformProxy proxy) => proxy == null ? null : new Transform(ToAPI(proxy.Origin), ToAPI(proxy.BasisX), ToAPI(proxy.BasisY), ToAPI(proxy.BasisZ));
+
+        internal static ParameterValue ToAPI(ParameterValueProxy proxy) => proxy == null ? null : new ParameterValue(proxy.Value);
+
+        internal static Reference ToAPI(ReferenceProxy proxy) => proxy == null ? null : new Reference(ToAPI(proxy.ElementId));
+
+        internal static CurveLoop ToAPI(CurveLoopProxy proxy)
+        {
+            if (proxy == null) return null;
+            var loop = new CurveLoop();
+            foreach (XYZProxy[] ends in proxy.Curves)
+            {
+                loop.Append(new Curve(ToAPI(ends[0]), ToAPI(ends[1])));
+            }
+            return loop;
+        }
+
+        internal static SteelElementGeometryHistoryData ToAPI(SteelElementGeometryHistoryDataProxy proxy) => proxy == null ? null : new SteelElementGeometryHistoryData(proxy);
+
+        /// <summary>
+        /// Converts a list, set or map element by element.
+        /// </summary>
+        internal static IList<TTo> Copy<TFrom, TTo>(IList<TFrom> list, Func<TFrom, TTo> convert) => list?.Select(convert).ToList();
+
+        internal static ISet<TTo> Copy<TFrom, TTo>(ISet<TFrom> set, Func<TFrom, TTo> convert) => set == null ? null : new HashSet<TTo>(set.Select(convert));
+
+        internal static IDictionary<TKeyTo, TValueTo> Copy<TKeyFrom, TValueFrom, TKeyTo, TValueTo>(IDictionary<TKeyFrom, TValueFrom> map, Func<TKeyFrom, TKeyTo> key, Func<TValueFrom, TValueTo> value)
+        {
+            return map?.ToDictionary(pair => key(pair.Key), pair => value(pair.Value));
         }
     }
 }

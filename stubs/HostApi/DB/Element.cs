@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Autodesk.Revit.Proxy.DB;
 
 namespace Autodesk.Revit.DB
 {
@@ -51,6 +52,8 @@ namespace Autodesk.Revit.DB
         public static bool operator !=(ElementId a, ElementId b) => !(a == b);
 
         public override string ToString() => IntegerValue.ToString();
+
+        public ElementIdProxy getProxy() => new ElementIdProxy(IntegerValue);
     }
 
     public class Category
@@ -162,6 +165,14 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Element> m_elements = new List<Element>();
         private int m_nextId = 1;
+        private readonly DocumentProxy m_proxy;
+
+        public Document()
+        {
+            m_proxy = new DocumentProxy(this);
+        }
+
+        public DocumentProxy getProxy() => m_proxy;
 
         public IEnumerable<Element> Elements => m_elements;
 

@@ -1,6 +1,7 @@
 // Stand-in for the host application (the host is not on these machines): points, boxes and
 // the straight curves that locate walls, beams and pipes.
 using System;
+using Autodesk.Revit.Proxy.DB;
 
 namespace Autodesk.Revit.DB
 {
@@ -16,6 +17,8 @@ namespace Autodesk.Revit.DB
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
+
+        public XYZProxy getProxy() => new XYZProxy(X, Y, Z);
     }
 
     public class BoundingBoxXYZ
