@@ -1,58 +1,16 @@
 namespace Autodesk.Revit.DB.Steel
 {
     using System;
-    using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Wraps a native geometry-history proxy in the manner of SteelElementGeometryData; the proxy is
-    /// the only state, and every member reads it directly.
+    /// A steel element's geometry history, over its native object in the manner of
+    /// SteelElementGeometryData: the native object is the only state, and every member reads it.
     /// </summary>
     public class SteelElementGeometryHistoryData : IDisposable
     {
-        public bool IsValidObject
-        {
-            [return: MarshalAs(UnmanagedType.U1)]
-            get
-            {
-                // Throws NullReferenceException if the constructor got an object that was not a
-                // SteelElementGeometryHistoryDataProxy, since m_proxy is then null.
-                return this.m_proxy.IsValidObject;
-            }
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            // No finalizer is declared here, so this call only matters for a derived type that
-            // adds one.
-            GC.SuppressFinalize(this);
-        }
-
-        [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
-        {
-            if (A_0)
-            {
-                // With true the proxy is disposed; with false nothing is released, because the
-                // proxy is a managed object that may already be finalized.
-                ReleaseUnmanagedResources(true);
-            }
-            else
-            {
-                ReleaseUnmanagedResources(false);
-            }
-        }
-
-        internal Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy getProxy()
-        {
-            return this.m_proxy;
-        }
-        internal Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy getProxyAsSteelElementGeometryHistoryDataProxy()
-        {
-            return this.m_proxy;
-        }
         internal Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy m_proxy;
+
         internal SteelElementGeometryHistoryData(object proxy)
         {
             // The "as" cast leaves m_proxy null for a wrong type instead of throwing, so failures
@@ -60,21 +18,24 @@ namespace Autodesk.Revit.DB.Steel
             this.m_proxy = proxy as Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy;
         }
 
-        private void ReleaseManaged()
+        public bool IsValidObject
         {
-            this.ReleaseUnmanagedResources(true);
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return this.m_proxy.IsValidObject;
+            }
         }
 
-        private void ReleaseUnmanaged()
+        internal Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy getProxy()
         {
-            this.ReleaseUnmanagedResources(false);
+            return this.m_proxy;
         }
 
-        protected virtual void ReleaseUnmanagedResources([MarshalAs(UnmanagedType.U1)] bool disposing)
+        public void Dispose()
         {
-            // The null check keeps disposal of a wrapper built from a mismatched object from
-            // throwing.
-            if (disposing && (object)this.m_proxy != null)
+            // A wrapper built over an object of another type has nothing to release.
+            if ((object)this.m_proxy != null)
             {
                 ((IDisposable)this.m_proxy).Dispose();
             }
