@@ -116,11 +116,6 @@ namespace Autodesk.Revit.DB
 
         public Parameter SetParameter(string name, int value) => m_parameters[name] = new Parameter(value);
 
-        /// <summary>
-        /// A parameter that exists but holds no value.
-        /// </summary>
-        public Parameter SetEmptyParameter(string name) => m_parameters[name] = new Parameter();
-
         public Parameter SetParameter(BuiltInParameter parameter, double value) => m_builtInParameters[parameter] = new Parameter(value);
 
         public Parameter LookupParameter(string name)

@@ -21,23 +21,17 @@ namespace Autodesk.Revit.DB
         private readonly double m_double;
         private readonly int m_integer;
 
-        internal Parameter()
-        {
-        }
-
         internal Parameter(double value)
         {
             m_double = value;
-            HasValue = true;
         }
 
         internal Parameter(int value)
         {
             m_integer = value;
-            HasValue = true;
         }
 
-        public bool HasValue { get; }
+        public bool HasValue => true;
 
         public double AsDouble() => m_double;
 
