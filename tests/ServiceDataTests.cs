@@ -6,20 +6,20 @@ using Autodesk.Revit.Proxy;
 using Autodesk.Revit.Proxy.DB.Steel;
 using Autodesk.Revit.Proxy.DB.Structure;
 using Xunit;
+using Entry = System.Tuple<System.Func<Autodesk.Revit.Proxy.NativeObject>, System.Func<object, System.IDisposable>, System.Func<System.IDisposable, bool>>;
 
 namespace RevitEstimate.Tests
 {
     public class ServiceDataTests
     {
         // Each class: its native object, the class over an object, and its IsValidObject.
-        private static readonly Dictionary<string, Tuple<Func<NativeObject>, Func<object, IDisposable>, Func<IDisposable, bool>>> Classes =
-            new Dictionary<string, Tuple<Func<NativeObject>, Func<object, IDisposable>, Func<IDisposable, bool>>>
+        private static readonly Dictionary<string, Entry> Classes = new Dictionary<string, Entry>
         {
-            ["AsyncWarnings"] = Tuple.Create<Func<NativeObject>, Func<object, IDisposable>, Func<IDisposable, bool>>(() => new AsyncWarningsProxy(), p => new AsyncWarnings(p), d => ((AsyncWarnings)d).IsValidObject),
-            ["SteelElementGeometryData"] = Tuple.Create<Func<NativeObject>, Func<object, IDisposable>, Func<IDisposable, bool>>(() => new SteelElementGeometryDataProxy(), p => new SteelElementGeometryData(p), d => ((SteelElementGeometryData)d).IsValidObject),
-            ["FramingProfileServiceData"] = Tuple.Create<Func<NativeObject>, Func<object, IDisposable>, Func<IDisposable, bool>>(() => new FramingProfileServiceDataProxy(), p => new FramingProfileServiceData(p), d => ((FramingProfileServiceData)d).IsValidObject),
-            ["HoleDefinitionServiceData"] = Tuple.Create<Func<NativeObject>, Func<object, IDisposable>, Func<IDisposable, bool>>(() => new HoleDefinitionServiceDataProxy(), p => new HoleDefinitionServiceData(p), d => ((HoleDefinitionServiceData)d).IsValidObject),
-            ["ModifyConnectionParametersServiceData"] = Tuple.Create<Func<NativeObject>, Func<object, IDisposable>, Func<IDisposable, bool>>(() => new ModifyConnectionParametersServiceDataProxy(), p => new ModifyConnectionParametersServiceData(p), d => ((ModifyConnectionParametersServiceData)d).IsValidObject)
+            ["AsyncWarnings"] = new Entry(() => new AsyncWarningsProxy(), p => new AsyncWarnings(p), d => ((AsyncWarnings)d).IsValidObject),
+            ["SteelElementGeometryData"] = new Entry(() => new SteelElementGeometryDataProxy(), p => new SteelElementGeometryData(p), d => ((SteelElementGeometryData)d).IsValidObject),
+            ["FramingProfileServiceData"] = new Entry(() => new FramingProfileServiceDataProxy(), p => new FramingProfileServiceData(p), d => ((FramingProfileServiceData)d).IsValidObject),
+            ["HoleDefinitionServiceData"] = new Entry(() => new HoleDefinitionServiceDataProxy(), p => new HoleDefinitionServiceData(p), d => ((HoleDefinitionServiceData)d).IsValidObject),
+            ["ModifyConnectionParametersServiceData"] = new Entry(() => new ModifyConnectionParametersServiceDataProxy(), p => new ModifyConnectionParametersServiceData(p), d => ((ModifyConnectionParametersServiceData)d).IsValidObject)
         };
 
         public static IEnumerable<object[]> ClassNames()

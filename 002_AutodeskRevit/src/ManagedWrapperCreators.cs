@@ -5,11 +5,11 @@ using Autodesk.Revit.UI;
 namespace Autodesk.Revit
 {
     /// <summary>
-    /// Registers the creator of each interface that the host wraps, once, in the manner of
-    /// SteelModelCallback: the static constructor runs the registration the first time this type is
-    /// used. SteelModelCallback registers its own creator, once, when it is first touched here.
+    /// Registers the creator of each interface that the host wraps, once, before
+    /// MapOfManagedWrapperCreators' first lookup. SteelModelCallback registers its own creator,
+    /// once, when it is first touched here.
     /// </summary>
-    internal class ManagedWrapperCreators
+    internal static class ManagedWrapperCreators
     {
         /// <summary>
         /// Guards against a second registration, which would replace every creator in the map.
@@ -25,15 +25,10 @@ namespace Autodesk.Revit
                 IModifyConnectionParametersServerInterfaceWrapperCreator.create();
                 IFramingProfileServerInterfaceWrapperCreator.create();
                 ISteelElementInterfaceWrapperCreator.create();
+                SteelModelCallback.RegisterISteelModelCallback();
                 s_registered = true;
             }
-            SteelModelCallback.RegisterISteelModelCallback();
             return;
-        }
-
-        static ManagedWrapperCreators()
-        {
-            Register();
         }
     }
 }

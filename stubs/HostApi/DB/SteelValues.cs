@@ -2,7 +2,6 @@
 // steel element and steel model callback pass, each with the native value it converts to.
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using Autodesk.Revit.Proxy.DB;
 
 namespace Autodesk.Revit.DB
