@@ -54,6 +54,67 @@ namespace RevitEstimate.Tests
         }
 
         [Fact]
+        public void FootingAndColumnSizes_FallBackToTheirTypeParameters()
+        {
+            var doc = new Document();
+            var footingType = new ElementType(BuiltInCategory.OST_StructuralFoundation, "Footing", "F1");
+            footingType.SetParameter("Length", Ft(2.5));
+            footingType.SetParameter("Width", Ft(1.0));
+            doc.Add(new Element(BuiltInCategory.OST_StructuralFoundation, "F1") { TypeElement = footingType });
+            var columnType = new ElementType(BuiltInCategory.OST_StructuralColumns, "Column", "C1");
+            columnType.SetParameter("B", Ft(0.3));
+            columnType.SetParameter("D", Ft(0.45));
+            var column = new Element(BuiltInCategory.OST_StructuralColumns, "C1") { TypeElement = columnType };
+            column.SetBoundingBox(Point(0, 0, 0.6), Point(0.3, 0.45, 3.15));
+            doc.Add(column);
+
+            // PCC 2.8 x 1.3 m, concrete 2.5 x 1.0 x 0.4 m, formwork on 2 x (2.5 + 1.0) m of faces 0.4 m deep.
+            Assert.Equal("2.80", new Item03Calculator().Calculate(Instances(doc), out _)[0].Length);
+            Assert.Equal("1.00", new Item04Calculator().Calculate(Instances(doc), out _)[0].Qty);
+            new Item05Calculator().Calculate(Instances(doc), out double footingFormwork);
+            Assert.Equal(2.8, footingFormwork, 6);
+            // Column formwork: perimeter 2 x (0.3 + 0.45) m over the 2.55 m from plinth to slab top.
+            new Item47Calculator().Calculate(Instances(doc), out double columnFormwork);
+            Assert.Equal(1.5 * 2.55, columnFormwork, 6);
+        }
+
+        [Fact]
+        public void InPlaceWallsAndFloorsAndLegacyStairs_AreLeftOutOfTheWallAndFloorItems()
+        {
+            var items = new[] { "18", "19", "20", "22", "23", "24", "48", "52" };
+            var doc = Build();
+            var totals = CivilEstimateCommand.BuildRows(doc).Where(r => items.Contains(r.SNo)).Select(r => r.Qty).ToList();
+            doc.Add(new FamilyInstance(new FamilySymbol(BuiltInCategory.OST_Walls, "In-place Wall", "Wall 1")));
+            doc.Add(new FamilyInstance(new FamilySymbol(BuiltInCategory.OST_Floors, "In-place Floor", "Floor 1")));
+            doc.Add(new Element(BuiltInCategory.OST_Stairs, "Sketched Stair"));
+
+            var rows = CivilEstimateCommand.BuildRows(doc);
+
+            Assert.Equal(totals, rows.Where(r => items.Contains(r.SNo)).Select(r => r.Qty));
+        }
+
+        public static IEnumerable<object[]> RoomItems() => new[]
+        {
+            new object[] { new Item25Calculator(), "Open Area" }, new object[] { new Item26Calculator(), "Stilt" },
+            new object[] { new Item27Calculator(), "Bed Room" }, new object[] { new Item28Calculator(), "Toilet" },
+            new object[] { new Item29Calculator(), "Toilet" }, new object[] { new Item44Calculator(), "Bed Room" },
+            new object[] { new Item45Calculator(), "Bed Room" }, new object[] { new Item53Calculator(), "Toilet" }
+        };
+
+        [Theory]
+        [MemberData(nameof(RoomItems))]
+        public void Room_OnTheFirstFloorLevel_IsFiledUnderTheFirstFloor(IItemCalculator calculator, string roomName)
+        {
+            var doc = new Document();
+            var firstFloor = doc.Add(new Level("First Floor", Ft(3.15)));
+            AddRoom(doc, firstFloor, roomName, "101", 0, 0, 3, 2);
+
+            var rows = calculator.Calculate(Instances(doc), out double total);
+
+            Assert.Contains(rows, r => r.ItemOfWork.Contains(roomName + " (FF)"));
+        }
+
+        [Fact]
         public void Openings_AreDeductedOnlyFromWallSegmentsThatWerePlastered()
         {
             var doc = new Document();

@@ -190,7 +190,7 @@ namespace RevitEstimate.Calculators
         }
 
         /// <summary>
-        /// Unlike the excavation item, this reads instance parameters only, with no type or
+        /// Unlike the excavation item, this reads instance parameters, then the type's, with no
         /// bounding box fallback, starting from 1.5 m by 1.5 m by 0.4 m.
         /// </summary>
         private void GetElementDimensions(Element elem, out double lengthMeters, out double widthMeters, out double thicknessMeters)
@@ -198,9 +198,10 @@ namespace RevitEstimate.Calculators
             lengthMeters = 1.5;
             widthMeters = 1.5;
             thicknessMeters = 0.4;
-            Parameter lParam = elem.LookupParameter("Length") ?? elem.LookupParameter("Foundation Length");
-            Parameter wParam = elem.LookupParameter("Width") ?? elem.LookupParameter("Foundation Width");
-            Parameter tParam = elem.LookupParameter("Thickness") ?? elem.LookupParameter("Foundation Thickness") ?? elem.LookupParameter("Depth");
+            Element type = elem.Document.GetElement(elem.GetTypeId());
+            Parameter lParam = elem.LookupParameter("Length") ?? elem.LookupParameter("Foundation Length") ?? type?.LookupParameter("Length") ?? type?.LookupParameter("Foundation Length");
+            Parameter wParam = elem.LookupParameter("Width") ?? elem.LookupParameter("Foundation Width") ?? type?.LookupParameter("Width") ?? type?.LookupParameter("Foundation Width");
+            Parameter tParam = elem.LookupParameter("Thickness") ?? elem.LookupParameter("Foundation Thickness") ?? elem.LookupParameter("Depth") ?? type?.LookupParameter("Thickness") ?? type?.LookupParameter("Foundation Thickness") ?? type?.LookupParameter("Depth");
             if (lParam != null) lengthMeters = UnitUtils.ConvertFromInternalUnits(lParam.AsDouble(), UnitTypeId.Meters);
             if (wParam != null) widthMeters = UnitUtils.ConvertFromInternalUnits(wParam.AsDouble(), UnitTypeId.Meters);
             if (tParam != null) thicknessMeters = UnitUtils.ConvertFromInternalUnits(tParam.AsDouble(), UnitTypeId.Meters);

@@ -222,9 +222,9 @@ namespace RevitEstimate.Calculators
         }
 
         /// <summary>
-        /// The defaults are 1.5 × 1.5 × 0.4 m. Unlike the named lookup, this reads instance
-        /// parameters only and does not check HasValue, so a parameter that is present but empty
-        /// replaces the default.
+        /// The defaults are 1.5 × 1.5 × 0.4 m. This reads instance parameters, then the type's, and
+        /// unlike the named lookup does not check HasValue, so a parameter that is present but
+        /// empty replaces the default.
         /// </summary>
         private void GetElementDimensions(Element elem, out double lengthMeters, out double widthMeters, out double thicknessMeters)
         {
@@ -232,9 +232,10 @@ namespace RevitEstimate.Calculators
             widthMeters = 1.5;
             thicknessMeters = 0.4;
 
-            var pLength = elem.LookupParameter("Length") ?? elem.LookupParameter("Foundation Length");
-            var pWidth = elem.LookupParameter("Width") ?? elem.LookupParameter("Foundation Width");
-            var pThick = elem.LookupParameter("Thickness") ?? elem.LookupParameter("Foundation Thickness") ?? elem.LookupParameter("Depth");
+            var type = elem.Document.GetElement(elem.GetTypeId());
+            var pLength = elem.LookupParameter("Length") ?? elem.LookupParameter("Foundation Length") ?? type?.LookupParameter("Length") ?? type?.LookupParameter("Foundation Length");
+            var pWidth = elem.LookupParameter("Width") ?? elem.LookupParameter("Foundation Width") ?? type?.LookupParameter("Width") ?? type?.LookupParameter("Foundation Width");
+            var pThick = elem.LookupParameter("Thickness") ?? elem.LookupParameter("Foundation Thickness") ?? elem.LookupParameter("Depth") ?? type?.LookupParameter("Thickness") ?? type?.LookupParameter("Foundation Thickness") ?? type?.LookupParameter("Depth");
 
             if (pLength != null) lengthMeters = UnitUtils.ConvertFromInternalUnits(pLength.AsDouble(), UnitTypeId.Meters);
             if (pWidth != null) widthMeters = UnitUtils.ConvertFromInternalUnits(pWidth.AsDouble(), UnitTypeId.Meters);

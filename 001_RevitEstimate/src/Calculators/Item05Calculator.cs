@@ -95,8 +95,8 @@ namespace RevitEstimate.Calculators
         }
 
         /// <summary>
-        /// The defaults are 1.5 × 1.5 × 0.4 m. Only instance parameters are read, and a parameter
-        /// that is present but empty overrides the default.
+        /// The defaults are 1.5 × 1.5 × 0.4 m. Instance parameters are read first, then the type's,
+        /// and a parameter that is present but empty overrides the default.
         /// </summary>
         private void GetElementDimensions(Element elem, out double lengthMeters, out double widthMeters, out double thicknessMeters)
         {
@@ -104,9 +104,10 @@ namespace RevitEstimate.Calculators
             widthMeters = 1.5;
             thicknessMeters = 0.4;
 
-            var pLength = elem.LookupParameter("Length") ?? elem.LookupParameter("Foundation Length");
-            var pWidth = elem.LookupParameter("Width") ?? elem.LookupParameter("Foundation Width");
-            var pThick = elem.LookupParameter("Thickness") ?? elem.LookupParameter("Foundation Thickness") ?? elem.LookupParameter("Depth");
+            var type = elem.Document.GetElement(elem.GetTypeId());
+            var pLength = elem.LookupParameter("Length") ?? elem.LookupParameter("Foundation Length") ?? type?.LookupParameter("Length") ?? type?.LookupParameter("Foundation Length");
+            var pWidth = elem.LookupParameter("Width") ?? elem.LookupParameter("Foundation Width") ?? type?.LookupParameter("Width") ?? type?.LookupParameter("Foundation Width");
+            var pThick = elem.LookupParameter("Thickness") ?? elem.LookupParameter("Foundation Thickness") ?? elem.LookupParameter("Depth") ?? type?.LookupParameter("Thickness") ?? type?.LookupParameter("Foundation Thickness") ?? type?.LookupParameter("Depth");
 
             if (pLength != null) lengthMeters = UnitUtils.ConvertFromInternalUnits(pLength.AsDouble(), UnitTypeId.Meters);
             if (pWidth != null) widthMeters = UnitUtils.ConvertFromInternalUnits(pWidth.AsDouble(), UnitTypeId.Meters);

@@ -101,7 +101,7 @@ namespace RevitEstimate.Calculators
             }
 
             // Process Walls
-            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).Cast<Wall>().ToList();
+            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).OfType<Wall>().ToList();
             var wallPieceVolumes = new Dictionary<string, double>();
 
             foreach (var wall in walls)
@@ -223,7 +223,7 @@ namespace RevitEstimate.Calculators
 
             // Process Stairs (Stair instance type)
             var stairs = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Stairs)
-                .Cast<Autodesk.Revit.DB.Architecture.Stairs>().ToList();
+                .OfType<Autodesk.Revit.DB.Architecture.Stairs>().ToList();
             foreach (var stair in stairs)
             {
                 // A missing or non-positive parameter falls back to a fixed typical value, so

@@ -64,8 +64,8 @@ namespace RevitEstimate.Calculators
                 floors.Add(new FloorLevelInfo { Name = "Terrace", BottomZ = lastSlab, TopZ = _levels.TerraceRoofTop });
             }
 
-            // The cast to Wall assumes every element in the walls category is a Wall instance.
-            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).Cast<Wall>().ToList();
+            // Only Wall instances are taken; an in-place wall family in the walls category is left out.
+            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).OfType<Wall>().ToList();
             // Keys are "wallId_floorName", so an opening is deducted only when its host wall was
             // counted on the same floor band.
             var wallInfoMap = new Dictionary<string, double>();

@@ -59,7 +59,7 @@ namespace RevitEstimate.Calculators
 
             double dpc_spacing = 0.225; // 225mm vertical spacing
 
-            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).Cast<Wall>().ToList();
+            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).OfType<Wall>().ToList();
             // Holds "wallId_floorName" keys, so an opening is deducted only from a counted segment
             // on the same band.
             var wallInfoMap = new HashSet<string>();

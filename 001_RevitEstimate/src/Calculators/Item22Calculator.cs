@@ -84,7 +84,7 @@ namespace RevitEstimate.Calculators
             // --- 1. FILTER WALLS & PROCESS EACH SEGMENT SEPARATELY ---
             var walls = collector
                 .Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls)
-                .Cast<Wall>()
+                .OfType<Wall>()
                 .ToList();
 
             var processedPlasterSegments = new HashSet<string>();

@@ -61,9 +61,8 @@ namespace RevitEstimate.Calculators
                 floors.Add(new FloorLevelInfo { Name = "Terrace", BottomZ = prevZ, TopZ = _levels.TerraceRoofTop });
             }
 
-            // Cast<Wall> assumes every element in the walls category is a Wall instance. Any other
-            // element there throws InvalidCastException.
-            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).Cast<Wall>().ToList();
+            // Only Wall instances are taken; an in-place wall family in the walls category is left out.
+            var walls = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Walls).OfType<Wall>().ToList();
             
             // Records the side count for each wall and floor pair that produced a plaster row. The
             // deduction pass uses it both to skip unplastered segments and to deduct on the same

@@ -56,7 +56,7 @@ namespace RevitEstimate.Calculators
 
             // 1. Extract Kitchen Slabs (Floor category elements within counter height above the floor bottom)
             var floorsList = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Floors)
-                                     .Cast<Floor>().ToList();
+                                     .OfType<Floor>().ToList();
 
             foreach (var floor in floorsList)
             {

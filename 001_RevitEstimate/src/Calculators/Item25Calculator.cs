@@ -83,7 +83,7 @@ namespace RevitEstimate.Calculators
 
                 // When no band contains the level elevation, the row is labelled with the first
                 // band, GF.
-                var targetFloor = floors.FirstOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) 
+                var targetFloor = floors.LastOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) 
                                   ?? floors.First(); // Default to GF
 
                 double roomArea = UnitUtils.ConvertFromInternalUnits(room.Area, UnitTypeId.SquareMeters);

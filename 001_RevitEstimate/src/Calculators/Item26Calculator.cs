@@ -73,10 +73,10 @@ namespace RevitEstimate.Calculators
                 if (!isStilt) continue;
 
                 double roomZ = room.Level != null ? UnitUtils.ConvertFromInternalUnits(room.Level.Elevation, UnitTypeId.Meters) : 0;
-                // Bands are widened by 0.5 m at each end and the first match wins, so a level near
-                // a boundary goes to the lower floor. A room with no match, or with no level
+                // Bands are widened by 0.5 m at each end and the last match wins, so a level near
+                // a boundary goes to the upper floor. A room with no match, or with no level
                 // (taken as Z 0), is filed under GF.
-                FloorLevelInfo matchedFloor = floors.FirstOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
+                FloorLevelInfo matchedFloor = floors.LastOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
 
                 // Calculate dimensions
                 double areaSqM = UnitUtils.ConvertFromInternalUnits(room.Area, UnitTypeId.SquareMeters);

@@ -83,8 +83,8 @@ namespace RevitEstimate.Calculators
 
                 // Vitrified tile floor applies to remaining living areas, store, bedrooms, dining, fire lobby, etc.
                 double roomZ = room.Level != null ? UnitUtils.ConvertFromInternalUnits(room.Level.Elevation, UnitTypeId.Meters) : 0;
-                // First band within ±0.5 m wins, with GF as the fallback when nothing matches.
-                FloorLevelInfo matchedFloor = floors.FirstOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
+                // Last band within ±0.5 m wins, with GF as the fallback when nothing matches.
+                FloorLevelInfo matchedFloor = floors.LastOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
 
                 // 1. Floor Area
                 double areaSqM = UnitUtils.ConvertFromInternalUnits(room.Area, UnitTypeId.SquareMeters);

@@ -70,8 +70,8 @@ namespace RevitEstimate.Calculators
                 if (!isWetOrKitchen) continue;
 
                 double roomZ = room.Level != null ? UnitUtils.ConvertFromInternalUnits(room.Level.Elevation, UnitTypeId.Meters) : 0;
-                // Uses ±0.5 m tolerance and the first band that matches, with GF as the default.
-                FloorLevelInfo matchedFloor = floors.FirstOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
+                // Uses ±0.5 m tolerance and the last band that matches, with GF as the default.
+                FloorLevelInfo matchedFloor = floors.LastOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
 
                 double areaSqM = UnitUtils.ConvertFromInternalUnits(room.Area, UnitTypeId.SquareMeters);
                 // Rooms with zero area, which are unplaced or unbounded, add no row.

@@ -92,9 +92,9 @@ namespace RevitEstimate.Calculators
 
                 double roomZ = room.Level != null ? UnitUtils.ConvertFromInternalUnits(room.Level.Elevation, UnitTypeId.Meters) : 0;
                 // A half-metre tolerance on either side lets a level just outside a band still
-                // match; where bands overlap the first in list order wins, and an unmatched room
+                // match; where bands overlap the last in list order wins, and an unmatched room
                 // falls back to the ground floor.
-                var floor = floorLevels.FirstOrDefault(f => roomZ >= (f.BottomZ - 0.5) && roomZ <= (f.TopZ + 0.5)) ?? floorLevels.First();
+                var floor = floorLevels.LastOrDefault(f => roomZ >= (f.BottomZ - 0.5) && roomZ <= (f.TopZ + 0.5)) ?? floorLevels.First();
 
                 double areaSqM = UnitUtils.ConvertFromInternalUnits(room.Area, UnitTypeId.SquareMeters);
                 // Rooms with no computed area, such as unplaced or unbounded ones, are skipped and

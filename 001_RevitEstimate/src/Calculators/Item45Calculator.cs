@@ -102,9 +102,9 @@ namespace RevitEstimate.Calculators
                 if (isExcluded) continue;
 
                 double roomZ = room.Level != null ? UnitUtils.ConvertFromInternalUnits(room.Level.Elevation, UnitTypeId.Meters) : 0.0;
-                // Each band gets 0.5 m of tolerance and the first band listed wins. Rooms outside
+                // Each band gets 0.5 m of tolerance and the last band listed wins. Rooms outside
                 // all bands, or without a level (taken as 0 m), fall back to GF.
-                var assignedFloor = floors.FirstOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
+                var assignedFloor = floors.LastOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floors.First();
 
                 double roomAreaSqm = UnitUtils.ConvertFromInternalUnits(room.Area, UnitTypeId.SquareMeters);
                 // Rooms with no positive area, such as unplaced ones, add nothing.

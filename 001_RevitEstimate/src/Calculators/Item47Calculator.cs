@@ -89,9 +89,10 @@ namespace RevitEstimate.Calculators
                         double colB = 0.3; // width
                         double colD = 0.3; // depth
 
-                        // Query parameter B or D if available on columns
-                        var pB = col.LookupParameter("B") ?? col.LookupParameter("Width");
-                        var pD = col.LookupParameter("D") ?? col.LookupParameter("Depth");
+                        // Query parameter B or D if available on columns, then on their type
+                        var colType = col.Document.GetElement(col.GetTypeId());
+                        var pB = col.LookupParameter("B") ?? col.LookupParameter("Width") ?? colType?.LookupParameter("B") ?? colType?.LookupParameter("Width");
+                        var pD = col.LookupParameter("D") ?? col.LookupParameter("Depth") ?? colType?.LookupParameter("D") ?? colType?.LookupParameter("Depth");
                         if (pB != null && pB.HasValue) colB = UnitUtils.ConvertFromInternalUnits(pB.AsDouble(), UnitTypeId.Meters);
                         if (pD != null && pD.HasValue) colD = UnitUtils.ConvertFromInternalUnits(pD.AsDouble(), UnitTypeId.Meters);
 

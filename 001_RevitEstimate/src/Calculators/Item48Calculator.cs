@@ -37,7 +37,7 @@ namespace RevitEstimate.Calculators
             if (_levels.ThirdFloorSlabTop != -8888.0 && _levels.ThirdFloorSlabTop != 0) { floorLevels.Add(new FloorLevelInfo { Name = "TF", BottomZ = currentZ, TopZ = _levels.ThirdFloorSlabTop }); currentZ = _levels.ThirdFloorSlabTop; }
             if (_levels.TerraceRoofTop != -8888.0 && _levels.TerraceRoofTop != 0) { floorLevels.Add(new FloorLevelInfo { Name = "Terrace", BottomZ = currentZ, TopZ = _levels.TerraceRoofTop }); }
 
-            var floors = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Floors).Cast<Floor>().ToList();
+            var floors = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Floors).OfType<Floor>().ToList();
             foreach (var floor in floors)
             {
                 var bb = floor.get_BoundingBox(null);

@@ -27,7 +27,7 @@ namespace RevitEstimate.Calculators
             // placeholder row below.
             if (doc == null) return rows;
 
-            var floors = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Floors).Cast<Floor>().ToList();
+            var floors = collector.Where(e => e.Category != null && e.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Floors).OfType<Floor>().ToList();
             if (floors.Count == 0)
             {
                 rows.Add(new EstimateRowModel

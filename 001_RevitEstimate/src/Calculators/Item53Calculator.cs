@@ -96,9 +96,9 @@ namespace RevitEstimate.Calculators
                 double roomZ = room.Level != null ? UnitUtils.ConvertFromInternalUnits(room.Level.Elevation, UnitTypeId.Meters) : 0;
 
                 // Rooms are matched with a 0.5 m tolerance on each band edge, so a room lying on a
-                // shared boundary goes to the lower floor, which is listed first. A room outside
-                // every band falls back to GF.
-                var flModel = floorLevels.FirstOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floorLevels.First();
+                // shared boundary goes to the upper floor, whose bottom it stands on and which is
+                // listed later. A room outside every band falls back to GF.
+                var flModel = floorLevels.LastOrDefault(f => roomZ >= f.BottomZ - 0.5 && roomZ <= f.TopZ + 0.5) ?? floorLevels.First();
 
                 double areaSqm = UnitUtils.ConvertFromInternalUnits(room.Area, UnitTypeId.SquareMeters);
 

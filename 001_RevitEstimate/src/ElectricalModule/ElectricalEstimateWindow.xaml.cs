@@ -47,7 +47,7 @@ namespace RevitEstimate.ElectricalModule
 
             // 3. Floor area per level lookup
             var allFloors = new FilteredElementCollector(_doc)
-                .OfCategory(BuiltInCategory.OST_Floors).WhereElementIsNotElementType().Cast<Floor>().ToList();
+                .OfCategory(BuiltInCategory.OST_Floors).WhereElementIsNotElementType().OfType<Floor>().ToList();
 
             // Floor areas are summed per level in square metres. Levels with no floors get no
             // entry, and their rooms fall back to the summed room area further down.

@@ -97,7 +97,7 @@ namespace RevitEstimate.PlumbingModule
             };
             GridFixturesConfig.ItemsSource = FixturesSetup;
 
-            var floors = new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_Floors).WhereElementIsNotElementType().Cast<Autodesk.Revit.DB.Floor>().ToList();
+            var floors = new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_Floors).WhereElementIsNotElementType().OfType<Autodesk.Revit.DB.Floor>().ToList();
             Dictionary<ElementId, double> levelFloorAreaMap = new Dictionary<ElementId, double>();
             foreach (var fl in floors)
             {
@@ -266,7 +266,7 @@ namespace RevitEstimate.PlumbingModule
                 var firstPipe = grp.First();
                 // The family name is taken from the type of the first pipe in the group and is
                 // assumed to hold for the whole group.
-                string famName = firstPipe.Document.GetElement(firstPipe.GetTypeId())?.Name ?? "Pipe Family";
+                string famName = (firstPipe.Document.GetElement(firstPipe.GetTypeId()) as ElementType)?.FamilyName ?? "Pipe Family";
 
                 bimList.Add(new BimElementQuantity
                 {
@@ -372,61 +372,70 @@ namespace RevitEstimate.PlumbingModule
             SaveFileDialog sfd = new SaveFileDialog { Filter = "Excel Workbook (*.xls)|*.xls|CSV File (*.csv)|*.csv", FileName = "MEP_Plumbing_DSR_Estimate.xls", Title = "Select Destination Folder and File Name" };
             if (sfd.ShowDialog() == true)
             {
-                // The format is chosen only by the ".xls" suffix, with a case-sensitive match. Any
-                // other name is written as CSV.
-                if (sfd.FileName.EndsWith(".xls"))
+                // A file that is still open in another program cannot be written; that is
+                // reported and nothing is opened.
+                try
                 {
-                    // The ".xls" output is an HTML table with Office namespaces, which Excel opens
-                    // as a workbook.
-                    System.Text.StringBuilder html = new System.Text.StringBuilder();
-                    html.AppendLine("<html xmlns:o=\"urn:schemas-microsoft-com:office:office\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\" xmlns=\"http://www.w3.org/TR/REC-html40\">");
-                    html.AppendLine("<head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\"><style>");
-                    html.AppendLine("table { border-collapse: collapse; width: 100%; font-family: Calibri, sans-serif; }");
-                    html.AppendLine("th { background-color: #007ACC; color: white; border: 1px solid #000000; padding: 8px; text-align: center; font-weight: bold; }");
-                    html.AppendLine("td { border: 1px solid #cccccc; padding: 6px; font-size: 11pt; }");
-                    html.AppendLine("</style></head>");
-                    html.AppendLine("<body>");
-                    html.AppendLine("<h2>Advanced MEP Plumbing DSR Estimation &amp; Measurement Sheet</h2>");
-                    html.AppendLine("<table>");
-                    // The header text must stay in the same column order as the cells appended for
-                    // each item below.
-                    html.AppendLine("<tr><th>Group Category</th><th>Sr. No.</th><th>DSR Code</th><th>Description of Item</th><th>Logic / Remark</th><th>Unit</th><th>Quantity</th><th>Rate (₹)</th><th>Amount (₹)</th></tr>");
-                    foreach (var item in _currentDsrItems)
+                    // The format is chosen only by the ".xls" suffix, with a case-sensitive match. Any
+                    // other name is written as CSV.
+                    if (sfd.FileName.EndsWith(".xls"))
                     {
-                        html.AppendLine("<tr>");
-                        html.AppendLine("<td>" + item.CategoryGroup + "</td>");
-                        html.AppendLine("<td style=\"text-align:center;\">" + item.SrNo + "</td>");
-                        html.AppendLine("<td style=\"text-align:center;\">" + item.DsrCode + "</td>");
-                        html.AppendLine("<td>" + item.Description + "</td>");
-                        html.AppendLine("<td style=\"color:#555555; font-style:italic;\">" + item.Remark + "</td>");
-                        html.AppendLine("<td style=\"text-align:center;\">" + item.Unit + "</td>");
-                        html.AppendLine(string.Format("<td style=\"text-align:right;\">{0:N2}</td>", item.Qty));
-                        html.AppendLine(string.Format("<td style=\"text-align:right;\">{0:N2}</td>", item.Rate));
-                        html.AppendLine(string.Format("<td style=\"text-align:right; font-weight:bold;\">{0:N2}</td>", item.Amount));
-                        html.AppendLine("</tr>");
+                        // The ".xls" output is an HTML table with Office namespaces, which Excel opens
+                        // as a workbook.
+                        System.Text.StringBuilder html = new System.Text.StringBuilder();
+                        html.AppendLine("<html xmlns:o=\"urn:schemas-microsoft-com:office:office\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\" xmlns=\"http://www.w3.org/TR/REC-html40\">");
+                        html.AppendLine("<head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\"><style>");
+                        html.AppendLine("table { border-collapse: collapse; width: 100%; font-family: Calibri, sans-serif; }");
+                        html.AppendLine("th { background-color: #007ACC; color: white; border: 1px solid #000000; padding: 8px; text-align: center; font-weight: bold; }");
+                        html.AppendLine("td { border: 1px solid #cccccc; padding: 6px; font-size: 11pt; }");
+                        html.AppendLine("</style></head>");
+                        html.AppendLine("<body>");
+                        html.AppendLine("<h2>Advanced MEP Plumbing DSR Estimation &amp; Measurement Sheet</h2>");
+                        html.AppendLine("<table>");
+                        // The header text must stay in the same column order as the cells appended for
+                        // each item below.
+                        html.AppendLine("<tr><th>Group Category</th><th>Sr. No.</th><th>DSR Code</th><th>Description of Item</th><th>Logic / Remark</th><th>Unit</th><th>Quantity</th><th>Rate (₹)</th><th>Amount (₹)</th></tr>");
+                        foreach (var item in _currentDsrItems)
+                        {
+                            html.AppendLine("<tr>");
+                            html.AppendLine("<td>" + item.CategoryGroup + "</td>");
+                            html.AppendLine("<td style=\"text-align:center;\">" + item.SrNo + "</td>");
+                            html.AppendLine("<td style=\"text-align:center;\">" + item.DsrCode + "</td>");
+                            html.AppendLine("<td>" + System.Net.WebUtility.HtmlEncode(item.Description) + "</td>");
+                            html.AppendLine("<td style=\"color:#555555; font-style:italic;\">" + System.Net.WebUtility.HtmlEncode(item.Remark) + "</td>");
+                            html.AppendLine("<td style=\"text-align:center;\">" + item.Unit + "</td>");
+                            html.AppendLine(string.Format("<td style=\"text-align:right;\">{0:N2}</td>", item.Qty));
+                            html.AppendLine(string.Format("<td style=\"text-align:right;\">{0:N2}</td>", item.Rate));
+                            html.AppendLine(string.Format("<td style=\"text-align:right; font-weight:bold;\">{0:N2}</td>", item.Amount));
+                            html.AppendLine("</tr>");
+                        }
+                        html.AppendLine("</table>");
+                        html.AppendLine("</body></html>");
+                        System.IO.File.WriteAllText(sfd.FileName, html.ToString(), System.Text.Encoding.UTF8);
                     }
-                    html.AppendLine("</table>");
-                    html.AppendLine("</body></html>");
-                    System.IO.File.WriteAllText(sfd.FileName, html.ToString(), System.Text.Encoding.UTF8);
+                    else
+                    {
+                        System.Text.StringBuilder csv = new System.Text.StringBuilder();
+                        csv.AppendLine("Group Category,Sr. No.,DSR Code,Description,Remark,Unit,Qty,Rate,Amount");
+                        foreach (var item in _currentDsrItems)
+                        {
+                            // Embedded quotes are doubled and the field is wrapped in quotes so that
+                            // commas inside the text stay in one CSV cell.
+                            string cleanDesc = "\"" + item.Description.Replace("\"", "\"\"") + "\"";
+                            // A null Remark becomes an empty quoted field, because the closing quote
+                            // is appended to null.
+                            string cleanRem = "\"" + (item.Remark?.Replace("\"", "\"\"") + "\"");
+                            // The numbers are written with the invariant formatting, so a culture
+                            // whose decimal separator is a comma cannot split the CSV columns.
+                            csv.AppendLine(FormattableString.Invariant($"\"{item.CategoryGroup}\",{item.SrNo},{item.DsrCode},{cleanDesc},{cleanRem},{item.Unit},{item.Qty},{item.Rate},{item.Amount}"));
+                        }
+                        System.IO.File.WriteAllText(sfd.FileName, csv.ToString(), System.Text.Encoding.UTF8);
+                    }
                 }
-                else
+                catch (System.IO.IOException ex)
                 {
-                    System.Text.StringBuilder csv = new System.Text.StringBuilder();
-                    csv.AppendLine("Group Category,Sr. No.,DSR Code,Description,Remark,Unit,Qty,Rate,Amount");
-                    foreach (var item in _currentDsrItems)
-                    {
-                        // Embedded quotes are doubled and the field is wrapped in quotes so that
-                        // commas inside the text stay in one CSV cell.
-                        string cleanDesc = "\"" + item.Description.Replace("\"", "\"\"") + "\"";
-                        // A null Remark becomes an empty quoted field, because the closing quote
-                        // is appended to null.
-                        string cleanRem = "\"" + (item.Remark?.Replace("\"", "\"\"") + "\"");
-                        // The numbers are written with the current culture's formatting. Under a
-                        // culture whose decimal separator is a comma, this would split the CSV
-                        // columns.
-                        csv.AppendLine($"\"{item.CategoryGroup}\",{item.SrNo},{item.DsrCode},{cleanDesc},{cleanRem},{item.Unit},{item.Qty},{item.Rate},{item.Amount}");
-                    }
-                    System.IO.File.WriteAllText(sfd.FileName, csv.ToString(), System.Text.Encoding.UTF8);
+                    MessageBox.Show("Error exporting file: " + ex.Message, "Export Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
                 }
                 MessageBox.Show("Estimate successfully exported to your chosen folder!", "Success", MessageBoxButton.OK, MessageBoxImage.Information);
                 // Opening the file in its default application is best-effort, and any failure is
