@@ -39,9 +39,9 @@ namespace Autodesk.Revit.DB.Steel
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 // With true the proxy is disposed; with false nothing is released, because the
                 // proxy is a managed object that may already be finalized.
