@@ -56,6 +56,94 @@ namespace Autodesk.Revit.Toolbox
             value = ToAPI(proxy);
         }
 
+        internal static void Proxy2API(DocumentProxy proxy, out Document document)
+        {
+            document = ToAPI(proxy);
+        }
+
+        internal static void Proxy2API(ReferenceProxy proxy, out Reference reference)
+        {
+            reference = ToAPI(proxy);
+        }
+
+        internal static void Proxy2API(IList<ElementIdProxy> proxies, out IList<ElementId> ids)
+        {
+            ids = Copy(proxies, ToAPI);
+        }
+
+        internal static void Proxy2API(IList<Guid> ids, out IList<Guid> converted)
+        {
+            converted = Copy(ids, id => id);
+        }
+
+        internal static void Proxy2API(IList<ReferenceProxy> proxies, out IList<Reference> references)
+        {
+            references = Copy(proxies, ToAPI);
+        }
+
+        internal static void Proxy2API(IList<CurveLoopProxy> proxies, out IList<CurveLoop> loops)
+        {
+            loops = Copy(proxies, ToAPI);
+        }
+
+        internal static void Proxy2API(IList<XYZProxy> proxies, out IList<XYZ> points)
+        {
+            points = Copy(proxies, ToAPI);
+        }
+
+        internal static void Proxy2API(IList<SteelElementGeometryHistoryDataProxy> proxies, out IList<SteelElementGeometryHistoryData> data)
+        {
+            data = Copy(proxies, ToAPI);
+        }
+
+        internal static void Proxy2API(ISet<ElementIdProxy> proxies, out ISet<ElementId> ids)
+        {
+            ids = Copy(proxies, ToAPI);
+        }
+
+        internal static void Proxy2API(IDictionary<ElementIdProxy, ElementIdProxy> proxies, out IDictionary<ElementId, ElementId> ids)
+        {
+            ids = Copy(proxies, ToAPI, ToAPI);
+        }
+
+        internal static void Proxy2API(IDictionary<Guid, Guid> ids, out IDictionary<Guid, Guid> converted)
+        {
+            converted = Copy(ids, id => id, id => id);
+        }
+
+        /// <summary>
+        /// A steel element coming from the native side: a managed wrapper gives back its managed
+        /// element, anything else gets a new proxy.
+        /// </summary>
+        internal static void Proxy2API(ISteelElementBase native, out ISteelElement element)
+        {
+            if (native == null)
+                element = null;
+            else if (native is ISteelElementManagedWrapper wrapper)
+                element = wrapper.getManagedISteelElement();
+            else
+                element = new ISteelElementProxy(native);
+        }
+
+        /// <summary>
+        /// A steel element going to the native side: a proxy gives back its own native wrapper, any
+        /// other element is wrapped by the creator registered for ISteelElement.
+        /// </summary>
+        internal static void API2Proxy(ISteelElement element, out ISteelElementBase native)
+        {
+            if (element == null)
+                native = null;
+            else if (element is ISteelElementProxy proxy)
+                native = proxy.getProxy();
+            else
+                native = MapOfManagedWrapperCreators.get(typeof(ISteelElement)).createManagedWrapper(element) as ISteelElementBase;
+        }
+
+        internal static void API2Proxy(ISet<ElementId> ids, out ISet<ElementIdProxy> converted)
+        {
+            converted = Copy(ids, ToProxy);
+        }
+
         internal static void API2Proxy(IList<Guid> ids, out IList<Guid> converted)
         {
             converted = Copy(ids, id => id);

@@ -19,21 +19,16 @@ namespace Autodesk.Revit.DB.Steel
         }
 
         /// <summary>
-        /// The returned ISteelElement is converted back to a proxy base. unnamed starts as null, so
-        /// that null is what the conversion receives as its initial value.
+        /// The returned ISteelElement is converted back to a proxy base; a null element stays null.
         /// </summary>
         public virtual Autodesk.Revit.Proxy.DB.Steel.ISteelElementBase GetObject(Autodesk.Revit.Proxy.DB.DocumentProxy doc, Guid uid)
         {
-            Guid g;
-            Autodesk.Revit.Proxy.DB.Steel.ISteelElementBase unnamed;
-            Document element = null;
-            _api_unpublictype_document.tg_namespace(doc, ref element);
-            g = new Guid();
-            g = uid;
-            ISteelElement element3 = this.m_managedInstance.GetObject(element, g);
-            unnamed = null;
-            _api_unpublictype_tag_steel_isteelelement_isteelelementbase.tg_namespace(element3, ref unnamed);
-            return unnamed;
+            Autodesk.Revit.Proxy.DB.Steel.ISteelElementBase native;
+            Document document = null;
+            Toolbox.Convert.Proxy2API(doc, out document);
+            ISteelElement element = this.m_managedInstance.GetObject(document, uid);
+            Toolbox.Convert.API2Proxy(element, out native);
+            return native;
         }
 
         /// <summary>
@@ -42,17 +37,13 @@ namespace Autodesk.Revit.DB.Steel
         /// </summary>
         public virtual void ElementsDeleted(Autodesk.Revit.Proxy.DB.DocumentProxy doc, IList<Autodesk.Revit.Proxy.DB.ElementIdProxy> arrIdsDeleted, IList<Guid> arrUidsDeleted)
         {
-            IList<Guid> list;
+            IList<Guid> uids;
             IList<ElementId> ids = null;
-            list = null;
-            Document element = null;
-            _api_unpublictype_document.tg_namespace(doc, ref element);
-            ids = null;
-            _api_publictype_tag_ilist guidTag, elementIdTag;
-            _api_unpublictype_tag_ilist_elementid.tg_namespace(arrIdsDeleted, ref ids, elementIdTag);
-            list = null;
-            _api_unpublictype_tag_ilist_guid.tg_namespace(arrUidsDeleted, ref list, guidTag);
-            this.m_managedInstance.ElementsDeleted(element, ids, list);
+            Document document = null;
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(arrIdsDeleted, out ids);
+            Toolbox.Convert.Proxy2API(arrUidsDeleted, out uids);
+            this.m_managedInstance.ElementsDeleted(document, ids, uids);
         }
 
         /// <summary>
@@ -60,26 +51,18 @@ namespace Autodesk.Revit.DB.Steel
         /// </summary>
         public virtual void OnCopyElements(Autodesk.Revit.Proxy.DB.DocumentProxy SourceDoc, ISet<Autodesk.Revit.Proxy.DB.ElementIdProxy> arrIdsCopied, Guid cutId)
         {
-            Guid guid;
             ISet<ElementId> ids = null;
-            Document element = null;
-            _api_unpublictype_document.tg_namespace(SourceDoc, ref element);
-            ids = null;
-            _api_publictype_tag_iset iset_elementid;
-            _api_unpublictype_tag_iset_elementid.tg_namespace(arrIdsCopied, ref ids, iset_elementid);
-            guid = new Guid();
-            guid = cutId;
-            this.m_managedInstance.OnCopyElements(element, ids, guid);
+            Document document = null;
+            Toolbox.Convert.Proxy2API(SourceDoc, out document);
+            Toolbox.Convert.Proxy2API(arrIdsCopied, out ids);
+            this.m_managedInstance.OnCopyElements(document, ids, cutId);
         }
 
         public virtual void InitializeTargetDoc(Autodesk.Revit.Proxy.DB.DocumentProxy TargetDoc, Guid cutId)
         {
-            Guid guid;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(TargetDoc, ref document);
-            guid = new Guid();
-            guid = cutId;
-            this.m_managedInstance.InitializeTargetDoc(document, guid);
+            Toolbox.Convert.Proxy2API(TargetDoc, out document);
+            this.m_managedInstance.InitializeTargetDoc(document, cutId);
         }
 
         /// <summary>
@@ -88,16 +71,11 @@ namespace Autodesk.Revit.DB.Steel
         /// </summary>
         public virtual void OnPasteElements(Autodesk.Revit.Proxy.DB.DocumentProxy TargetDoc, Guid cutId, IDictionary<Autodesk.Revit.Proxy.DB.ElementIdProxy, Autodesk.Revit.Proxy.DB.ElementIdProxy> idsMap)
         {
-            Guid guid;
-            IDictionary<ElementId, ElementId> itemToElementIdItem = null;
+            IDictionary<ElementId, ElementId> idMap = null;
             Document doc = null;
-            _api_unpublictype_document.tg_namespace(TargetDoc, ref doc);
-            guid = new Guid();
-            guid = cutId;
-            itemToElementIdItem = null;
-            _api_publictype_tag_idictionary idictionary_elementid_elementid;
-            _api_unpublictype_tag_idictionary_elementid_elementid.tg_namespace(idsMap, ref itemToElementIdItem, idictionary_elementid_elementid);
-            this.m_managedInstance.OnPasteElements(doc, guid, itemToElementIdItem);
+            Toolbox.Convert.Proxy2API(TargetDoc, out doc);
+            Toolbox.Convert.Proxy2API(idsMap, out idMap);
+            this.m_managedInstance.OnPasteElements(doc, cutId, idMap);
         }
 
         /// <summary>
@@ -105,52 +83,45 @@ namespace Autodesk.Revit.DB.Steel
         /// </summary>
         public virtual void OnReplaceDummyParents(Autodesk.Revit.Proxy.DB.DocumentProxy TargetDoc, Autodesk.Revit.Proxy.DB.ElementIdProxy elemId, [MarshalAs(UnmanagedType.U1)] bool bAccepted, IDictionary<Guid, Guid> idsMap)
         {
-            IDictionary<Guid, Guid> itemToGuidItem;
+            IDictionary<Guid, Guid> uidMap;
             ElementId id = null;
-            itemToGuidItem = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(TargetDoc, ref document);
-            id = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(elemId, ref id);
-            itemToGuidItem = null;
-            _api_publictype_tag_idictionary idictionary_guid_guid;
-            _api_unpublictype_tag_idictionary_guid_guid.tg_namespace(idsMap, ref itemToGuidItem, idictionary_guid_guid);
-            this.m_managedInstance.OnReplaceDummyParents(document, id, bAccepted, itemToGuidItem);
+            Toolbox.Convert.Proxy2API(TargetDoc, out document);
+            Toolbox.Convert.Proxy2API(elemId, out id);
+            Toolbox.Convert.Proxy2API(idsMap, out uidMap);
+            this.m_managedInstance.OnReplaceDummyParents(document, id, bAccepted, uidMap);
         }
 
         public virtual void AfterReplaceDummyParents(Autodesk.Revit.Proxy.DB.DocumentProxy TargetDoc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(TargetDoc, ref document);
+            Toolbox.Convert.Proxy2API(TargetDoc, out document);
             this.m_managedInstance.AfterReplaceDummyParents(document);
         }
 
         public virtual void OnCutWillBeDestroyed(Guid cutd)
         {
-            Guid guid;
-            guid = new Guid();
-            guid = cutd;
-            this.m_managedInstance.OnCutWillBeDestroyed(guid);
+            this.m_managedInstance.OnCutWillBeDestroyed(cutd);
         }
 
         public virtual void StartPasteEditMode(Autodesk.Revit.Proxy.DB.DocumentProxy Doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(Doc, ref document);
+            Toolbox.Convert.Proxy2API(Doc, out document);
             this.m_managedInstance.StartPasteEditMode(document);
         }
 
         public virtual void StartDragging(Autodesk.Revit.Proxy.DB.DocumentProxy Doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(Doc, ref document);
+            Toolbox.Convert.Proxy2API(Doc, out document);
             this.m_managedInstance.StartDragging(document);
         }
 
         public virtual void EndDragging(Autodesk.Revit.Proxy.DB.DocumentProxy Doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(Doc, ref document);
+            Toolbox.Convert.Proxy2API(Doc, out document);
             this.m_managedInstance.EndDragging(document);
         }
 
@@ -161,7 +132,7 @@ namespace Autodesk.Revit.DB.Steel
         public virtual bool ReloadLatest(Autodesk.Revit.Proxy.DB.DocumentProxy doc, string strCentralExtModelId, int nChangesAlreadySyncd)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             return this.m_managedInstance.ReloadLatest(document, strCentralExtModelId, nChangesAlreadySyncd);
         }
 
@@ -169,14 +140,14 @@ namespace Autodesk.Revit.DB.Steel
         public virtual bool PrepareForCheckin(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             return this.m_managedInstance.PrepareForCheckin(document);
         }
 
         public virtual void CheckinEnded(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             this.m_managedInstance.CheckinEnded(document);
         }
 
@@ -184,14 +155,14 @@ namespace Autodesk.Revit.DB.Steel
         public virtual bool ProjectBecomesCentral(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             return this.m_managedInstance.ProjectBecomesCentral(document);
         }
 
         public virtual void UpdateExternalModel(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             this.m_managedInstance.UpdateExternalModel(document);
         }
 
@@ -199,7 +170,7 @@ namespace Autodesk.Revit.DB.Steel
         public virtual bool SaveModelData(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             return this.m_managedInstance.SaveModelData(document);
         }
 
@@ -213,19 +184,13 @@ namespace Autodesk.Revit.DB.Steel
             XYZ xyz;
             IList<Reference> references;
             ElementId id2 = null;
-            references = null;
-            xyz = null;
             bool flag;
             int num;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(id, ref id2);
-            references = null;
-            _api_publictype_tag_ilist ilist_reference;
-            _api_unpublictype_tag_ilist_reference.tg_namespace(parents, ref references, ilist_reference);
-            xyz = null;
-            _api_unpublictype_tag_publictype_xyz.tg_namespace(pickPoint, ref xyz);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(id, out id2);
+            Toolbox.Convert.Proxy2API(parents, out references);
+            Toolbox.Convert.Proxy2API(pickPoint, out xyz);
             flag = this.m_managedInstance.CreateExternalElement(document, id2, type, references, xyz, out num);
             subelementId = num;
             return flag;
@@ -241,25 +206,17 @@ namespace Autodesk.Revit.DB.Steel
         {
             XYZ xyz;
             IList<Reference> references;
-            IList<CurveLoop> itemToCurveLoopItem;
+            IList<CurveLoop> loops;
             ElementId id2 = null;
-            itemToCurveLoopItem = null;
-            references = null;
-            xyz = null;
             bool flag;
             int num;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(id, ref id2);
-            itemToCurveLoopItem = null;
-            _api_publictype_tag_ilist ilist_reference, ilist_curveloop;
-            _api_unpublictype_tag_ilist_curveloop.tg_namespace(crvLoop, ref itemToCurveLoopItem, ilist_curveloop);
-            references = null;
-            _api_unpublictype_tag_ilist_reference.tg_namespace(parents, ref references, ilist_reference);
-            xyz = null;
-            _api_unpublictype_tag_publictype_xyz.tg_namespace(normal, ref xyz);
-            flag = this.m_managedInstance.CreateExternalElement(document, id2, type, itemToCurveLoopItem, references, xyz, out num);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(id, out id2);
+            Toolbox.Convert.Proxy2API(crvLoop, out loops);
+            Toolbox.Convert.Proxy2API(parents, out references);
+            Toolbox.Convert.Proxy2API(normal, out xyz);
+            flag = this.m_managedInstance.CreateExternalElement(document, id2, type, loops, references, xyz, out num);
             subelementId = num;
             return flag;
         }
@@ -271,69 +228,45 @@ namespace Autodesk.Revit.DB.Steel
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool CreateExternalElement(Autodesk.Revit.Proxy.DB.DocumentProxy doc, Autodesk.Revit.Proxy.DB.ElementIdProxy id, Autodesk.Revit.Proxy.DB.Steel.GeomObjectTypeProxy type, IList<Autodesk.Revit.Proxy.DB.XYZProxy> inputPoints, IList<Guid> inputPointsUids)
         {
-            IList<Guid> list;
-            IList<XYZ> itemToXYZItem;
+            IList<Guid> uids;
+            IList<XYZ> points;
             ElementId id2 = null;
-            itemToXYZItem = null;
-            list = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(id, ref id2);
-            itemToXYZItem = null;
-            _api_publictype_tag_ilist ilist_guid, ilist_xyz;
-            _api_unpublictype_tag_ilist_xyz.tg_namespace(inputPoints, ref itemToXYZItem, ilist_xyz);
-            list = null;
-            _api_unpublictype_tag_ilist_guid.tg_namespace(inputPointsUids, ref list, ilist_guid);
-            return this.m_managedInstance.CreateExternalElement(document, id2, type, itemToXYZItem, list);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(id, out id2);
+            Toolbox.Convert.Proxy2API(inputPoints, out points);
+            Toolbox.Convert.Proxy2API(inputPointsUids, out uids);
+            return this.m_managedInstance.CreateExternalElement(document, id2, type, points, uids);
         }
 
         /// <summary>
         /// Every out value is first received into a local and then copied to the proxy out
         /// parameter. The rejected positions list is converted from a managed IList&lt;int&gt; into
-        /// the proxy list.
+        /// the proxy list; a null list stays null.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool CreateUserConnectionTemplate(Autodesk.Revit.Proxy.DB.DocumentProxy ADoc, Autodesk.Revit.Proxy.DB.ElementIdProxy connectionId, IList<Autodesk.Revit.Proxy.DB.ReferenceProxy> drivenMembers, IList<Autodesk.Revit.Proxy.DB.ReferenceProxy> removedDrivenMembers, [MarshalAs(UnmanagedType.U1)] bool creationMode, out IntPtr templateData, out int nTemplateDataSize, out Guid templateHash, out Guid templateUniqueId, out IList<int> rejectedDrivenMembersPos)
         {
-            IList<int> ilist;
+            IList<int> rejected;
             IList<Reference> references;
-            IList<Reference> references2;
+            IList<Reference> removedReferences;
             ElementId id2 = null;
-            references = null;
-            ilist = null;
-            references2 = null;
             bool flag;
             int num;
-            Guid guid2;
-            Guid guid4;
-            IntPtr ptr;
+            Guid hash;
+            Guid uniqueId;
+            IntPtr data;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(ADoc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(connectionId, ref id2);
-            references = null;
-            _api_publictype_tag_ilist ilist_int;
-            _api_publictype_tag_ilist ilist_reference2, ilist_reference;
-            _api_unpublictype_tag_ilist_reference.tg_namespace(drivenMembers, ref references, ilist_reference);
-            references2 = null;
-            _api_unpublictype_tag_ilist_reference.tg_namespace(removedDrivenMembers, ref references2, ilist_reference2);
-            ptr = new IntPtr();
-            guid2 = new Guid();
-            guid4 = new Guid();
-            ilist = null;
-            flag = this.m_managedInstance.CreateUserConnectionTemplate(document, id2, references, references2, creationMode, out ptr, out num, out guid2, out guid4, out ilist);
-            IntPtr ptr2 = ptr;
-            templateData = ptr2;
+            Toolbox.Convert.Proxy2API(ADoc, out document);
+            Toolbox.Convert.Proxy2API(connectionId, out id2);
+            Toolbox.Convert.Proxy2API(drivenMembers, out references);
+            Toolbox.Convert.Proxy2API(removedDrivenMembers, out removedReferences);
+            flag = this.m_managedInstance.CreateUserConnectionTemplate(document, id2, references, removedReferences, creationMode, out data, out num, out hash, out uniqueId, out rejected);
+            templateData = data;
             nTemplateDataSize = num;
-            Guid candidate = guid2;
-            templateHash = candidate;
-            candidate = guid4;
-            templateUniqueId = candidate;
-            // Reset to null before conversion. If the engine returns null, the host receives
-            // whatever the converter produces from null.
-            rejectedDrivenMembersPos = null;
-            _api_unpublictype_tag_ilist_int.tg_namespace(ilist, ref rejectedDrivenMembersPos, ilist_int);
+            templateHash = hash;
+            templateUniqueId = uniqueId;
+            Toolbox.Convert.API2Proxy(rejected, out rejectedDrivenMembersPos);
             return flag;
         }
 
@@ -343,23 +276,20 @@ namespace Autodesk.Revit.DB.Steel
         /// </summary>
         public virtual void FreeBuffer(IntPtr buffer)
         {
-            IntPtr ptr;
-            ptr = new IntPtr();
-            ptr = buffer;
-            this.m_managedInstance.FreeBuffer(ptr);
+            this.m_managedInstance.FreeBuffer(buffer);
         }
 
         public virtual void DelayedPropagationStarted(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             this.m_managedInstance.DelayedPropagationStarted(document);
         }
 
         public virtual void DelayedPropagationEnded(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             this.m_managedInstance.DelayedPropagationEnded(document);
         }
 
@@ -368,10 +298,8 @@ namespace Autodesk.Revit.DB.Steel
         {
             ISet<ElementId> ids2 = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            ids2 = null;
-            _api_publictype_tag_iset iset_elementid;
-            _api_unpublictype_tag_iset_elementid.tg_namespace(ids, ref ids2, iset_elementid);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(ids, out ids2);
             return this.m_managedInstance.AddFabricationDataFromUpgrader(document, ids2);
         }
 
@@ -383,15 +311,11 @@ namespace Autodesk.Revit.DB.Steel
         {
             IList<Autodesk.Revit.Proxy.DB.ElementIdProxy> list;
             IList<ElementId> ids2 = null;
-            list = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            ids2 = null;
-            _api_publictype_tag_ilist resultTag, ilist_elementid;
-            _api_unpublictype_tag_ilist_elementid.tg_namespace(ids, ref ids2, ilist_elementid);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(ids, out ids2);
             IList<ElementId> source = this.m_managedInstance.AddFabricationData(document, ids2, forceExecutionOfDelayedTasks);
-            list = null;
-            _api_unpublictype_tag_ilist_elementid.tg_namespace(source, ref list, resultTag);
+            Toolbox.Convert.API2Proxy(source, out list);
             return list;
         }
 
@@ -400,9 +324,8 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id2 = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(inputElementId, ref id2);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(inputElementId, out id2);
             return this.m_managedInstance.IsInputElementForADetailedConnection(document, id2);
         }
 
@@ -411,9 +334,8 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id2 = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(id, ref id2);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(id, out id2);
             return this.m_managedInstance.BreakConnection(document, id2);
         }
 
@@ -422,23 +344,22 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id2 = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(id, ref id2);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(id, out id2);
             return this.m_managedInstance.ConnectionTypeOrInputChanged(document, id2, bTypeChanged);
         }
 
         public virtual void ExecuteDelayedTask(Autodesk.Revit.Proxy.DB.DocumentProxy doc)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             this.m_managedInstance.ExecuteDelayedTask(document);
         }
 
         public virtual void ExecuteConnectionUpdate(Autodesk.Revit.Proxy.DB.DocumentProxy doc, string connectionUid, string strData)
         {
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
+            Toolbox.Convert.Proxy2API(doc, out document);
             this.m_managedInstance.ExecuteConnectionUpdate(document, connectionUid, strData);
         }
 
@@ -446,7 +367,7 @@ namespace Autodesk.Revit.DB.Steel
         public virtual bool IsAnyTaskInProgress(Autodesk.Revit.Proxy.DB.DocumentProxy document)
         {
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
+            Toolbox.Convert.Proxy2API(document, out document2);
             return this.m_managedInstance.IsAnyTaskInProgress(document2);
         }
 
@@ -457,7 +378,7 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
+            Toolbox.Convert.Proxy2API(document, out document2);
             id = this.m_managedInstance.GetDefaultMaterialId(document2, type);
             if (id != null)
             {
@@ -472,23 +393,18 @@ namespace Autodesk.Revit.DB.Steel
         public virtual void GetElementsToCheckout(Autodesk.Revit.Proxy.DB.DocumentProxy document, out ISet<Autodesk.Revit.Proxy.DB.ElementIdProxy> ids)
         {
             ISet<ElementId> set;
-            set = null;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            set = null;
+            Toolbox.Convert.Proxy2API(document, out document2);
             this.m_managedInstance.GetElementsToCheckout(document2, out set);
-            _api_publictype_tag_iset iset_elementid;
-            ids = null;
-            _api_unpublictype_tag_iset_elementid.tg_namespace(set, ref ids, iset_elementid);
+            Toolbox.Convert.API2Proxy(set, out ids);
         }
 
         public virtual int GetCodeCheckStatus(Autodesk.Revit.Proxy.DB.DocumentProxy document, Autodesk.Revit.Proxy.DB.ElementIdProxy connectionId)
         {
             ElementId id = null;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            id = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(connectionId, ref id);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            Toolbox.Convert.Proxy2API(connectionId, out id);
             return this.m_managedInstance.GetCodeCheckStatus(document2, id);
         }
 
@@ -496,35 +412,29 @@ namespace Autodesk.Revit.DB.Steel
         public virtual bool CreateUndoItemForSteelElementsChanges(Autodesk.Revit.Proxy.DB.DocumentProxy document, [MarshalAs(UnmanagedType.U1)] bool bCommitting, Autodesk.Revit.Proxy.DB.TransactionStatusProxy status)
         {
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
+            Toolbox.Convert.Proxy2API(document, out document2);
             return this.m_managedInstance.CreateUndoItemForSteelElementsChanges(document2, bCommitting, status);
         }
 
         public virtual void OnUndo(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid uid)
         {
-            Guid guid;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = uid;
-            this.m_managedInstance.OnUndo(document2, guid);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            this.m_managedInstance.OnUndo(document2, uid);
         }
 
         public virtual void OnRedo(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid uid)
         {
-            Guid guid;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = uid;
-            this.m_managedInstance.OnRedo(document2, guid);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            this.m_managedInstance.OnRedo(document2, uid);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool AreChangesRegistered(Autodesk.Revit.Proxy.DB.DocumentProxy document)
         {
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
+            Toolbox.Convert.Proxy2API(document, out document2);
             return this.m_managedInstance.AreChangesRegistered(document2);
         }
 
@@ -535,14 +445,10 @@ namespace Autodesk.Revit.DB.Steel
         public virtual void GetSubelementInfo(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid uid, out Autodesk.Revit.Proxy.DB.ElementIdProxy parendId, out int subelementKey)
         {
             ElementId id;
-            Guid guid;
             int num;
             Document doc = null;
-            _api_unpublictype_document.tg_namespace(document, ref doc);
-            guid = new Guid();
-            guid = uid;
-            id = null;
-            this.m_managedInstance.GetSubelementInfo(doc, guid, out id, out num);
+            Toolbox.Convert.Proxy2API(document, out doc);
+            this.m_managedInstance.GetSubelementInfo(doc, uid, out id, out num);
             if (id == null)
             {
                 parendId = null;
@@ -556,22 +462,16 @@ namespace Autodesk.Revit.DB.Steel
 
         public virtual void ClearUndoItemInfo(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid uid)
         {
-            Guid guid;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = uid;
-            this.m_managedInstance.ClearUndoItemInfo(document2, guid);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            this.m_managedInstance.ClearUndoItemInfo(document2, uid);
         }
 
         public virtual void RequestSteelModelUpdateOnUpgrader(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid uidUpgrader)
         {
-            Guid guid;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = uidUpgrader;
-            this.m_managedInstance.RequestSteelModelUpdateOnUpgrader(document2, guid);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            this.m_managedInstance.RequestSteelModelUpdateOnUpgrader(document2, uidUpgrader);
         }
 
         /// <summary>
@@ -582,17 +482,12 @@ namespace Autodesk.Revit.DB.Steel
         {
             ISet<ElementId> ids;
             Reference reference = null;
-            ids = null;
             bool flag;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            reference = null;
-            _api_unpublictype_tag_namespace_reference.tg_namespace(selection, ref reference);
-            ids = null;
+            Toolbox.Convert.Proxy2API(document, out document2);
+            Toolbox.Convert.Proxy2API(selection, out reference);
             flag = this.m_managedInstance.CreatePreviewDetailedConnection(document2, reference, out ids);
-            _api_publictype_tag_iset iset_elementid;
-            tempElements = null;
-            _api_unpublictype_tag_iset_elementid.tg_namespace(ids, ref tempElements, iset_elementid);
+            Toolbox.Convert.API2Proxy(ids, out tempElements);
             return flag;
         }
 
@@ -601,49 +496,39 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id2 = null;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(id, ref id2);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            Toolbox.Convert.Proxy2API(id, out id2);
             return this.m_managedInstance.ConnectionOverrideParametersChanged(document2, id2);
         }
 
         /// <summary>
-        /// The out pointer starts as IntPtr.Zero, so it holds zero unless the engine sets it.
+        /// The engine's out pointer is passed back unchanged.
         /// </summary>
         public virtual int GetDetailedParametersBuffer(Autodesk.Revit.Proxy.DB.DocumentProxy doc, Autodesk.Revit.Proxy.DB.ElementIdProxy tempConnectionId, out IntPtr @params)
         {
             ElementId id2 = null;
-            IntPtr zero;
+            IntPtr buffer;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id2 = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(tempConnectionId, ref id2);
-            zero = IntPtr.Zero;
-            int num = this.m_managedInstance.GetDetailedParametersBuffer(document, id2, out zero);
-            IntPtr destination = zero;
-            @params = destination;
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(tempConnectionId, out id2);
+            int num = this.m_managedInstance.GetDetailedParametersBuffer(document, id2, out buffer);
+            @params = buffer;
             return num;
         }
 
         /// <summary>
-        /// The response pointer starts as IntPtr.Zero. Only the pointer and size the engine sets
-        /// are passed back.
+        /// The pointer and size the engine sets are passed back unchanged.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool GetTaskData(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid taskId, out IntPtr responseData, out int nResponseDataSize)
         {
-            Guid guid;
             bool flag;
             int num;
-            IntPtr zero;
+            IntPtr response;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = taskId;
-            zero = IntPtr.Zero;
-            flag = this.m_managedInstance.GetTaskData(document2, guid, out zero, out num);
-            IntPtr destination = zero;
-            responseData = destination;
+            Toolbox.Convert.Proxy2API(document, out document2);
+            flag = this.m_managedInstance.GetTaskData(document2, taskId, out response, out num);
+            responseData = response;
             nResponseDataSize = num;
             return flag;
         }
@@ -654,20 +539,12 @@ namespace Autodesk.Revit.DB.Steel
         /// </summary>
         public virtual void ExecuteTask(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid taskId, IntPtr taskData, int taskDataSize, out IntPtr responseData, out int nResponseDataSize)
         {
-            IntPtr ptr;
-            Guid guid;
             int num;
-            IntPtr zero;
+            IntPtr response;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = taskId;
-            ptr = new IntPtr();
-            ptr = taskData;
-            zero = IntPtr.Zero;
-            this.m_managedInstance.ExecuteTask(document2, guid, ptr, taskDataSize, out zero, out num);
-            IntPtr destination = zero;
-            responseData = destination;
+            Toolbox.Convert.Proxy2API(document, out document2);
+            this.m_managedInstance.ExecuteTask(document2, taskId, taskData, taskDataSize, out response, out num);
+            responseData = response;
             nResponseDataSize = num;
         }
 
@@ -677,24 +554,13 @@ namespace Autodesk.Revit.DB.Steel
         /// </summary>
         public virtual void TaskExecuted(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid taskId, int taskDataSize, IntPtr taskData, ISet<Autodesk.Revit.Proxy.DB.ElementIdProxy> graphicsCalculatedFor, IList<Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy> geomData)
         {
-            IntPtr ptr;
-            Guid guid;
-            IList<SteelElementGeometryHistoryData> managedInstance;
+            IList<SteelElementGeometryHistoryData> history;
             ISet<ElementId> ids = null;
-            managedInstance = null;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = taskId;
-            ptr = new IntPtr();
-            ptr = taskData;
-            ids = null;
-            _api_publictype_tag_ilist ilist_geometrydata;
-            _api_publictype_tag_iset iset_elementid;
-            _api_unpublictype_tag_iset_elementid.tg_namespace(graphicsCalculatedFor, ref ids, iset_elementid);
-            managedInstance = null;
-            _api_unpublictype_tag_publictype_proxy_steelelementgeometryhistorydata.tg_namespace(geomData, ref managedInstance, ilist_geometrydata);
-            this.m_managedInstance.TaskExecuted(document2, guid, taskDataSize, ptr, ids, managedInstance);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            Toolbox.Convert.Proxy2API(graphicsCalculatedFor, out ids);
+            Toolbox.Convert.Proxy2API(geomData, out history);
+            this.m_managedInstance.TaskExecuted(document2, taskId, taskDataSize, taskData, ids, history);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -702,9 +568,8 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id = null;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            id = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(elemId, ref id);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            Toolbox.Convert.Proxy2API(elemId, out id);
             return this.m_managedInstance.IsElementCalculating(document2, id);
         }
 
@@ -713,9 +578,8 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id = null;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            id = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(elemId, ref id);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            Toolbox.Convert.Proxy2API(elemId, out id);
             return this.m_managedInstance.IsElementAboutToBeCalculated(document2, id);
         }
 
@@ -724,40 +588,29 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id = null;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            id = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(connectionId, ref id);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            Toolbox.Convert.Proxy2API(connectionId, out id);
             return this.m_managedInstance.PropagateConnection(document2, id);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool TaskExists(Autodesk.Revit.Proxy.DB.DocumentProxy document, Guid taskId)
         {
-            Guid guid;
             Document document2 = null;
-            _api_unpublictype_document.tg_namespace(document, ref document2);
-            guid = new Guid();
-            guid = taskId;
-            return this.m_managedInstance.TaskExists(document2, guid);
+            Toolbox.Convert.Proxy2API(document, out document2);
+            return this.m_managedInstance.TaskExists(document2, taskId);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool ModifyExternalObject(Autodesk.Revit.Proxy.DB.DocumentProxy doc, Guid extId, Autodesk.Revit.Proxy.DB.Steel.GeomObjectTypeProxy type, IList<Autodesk.Revit.Proxy.DB.CurveLoopProxy> crvLoop, Autodesk.Revit.Proxy.DB.XYZProxy normal)
         {
-            Guid guid;
             XYZ xyz;
-            IList<CurveLoop> itemToCurveLoopItem = null;
-            xyz = null;
+            IList<CurveLoop> loops = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            guid = new Guid();
-            guid = extId;
-            itemToCurveLoopItem = null;
-            _api_publictype_tag_ilist ilist_curveloop;
-            _api_unpublictype_tag_ilist_curveloop.tg_namespace(crvLoop, ref itemToCurveLoopItem, ilist_curveloop);
-            xyz = null;
-            _api_unpublictype_tag_publictype_xyz.tg_namespace(normal, ref xyz);
-            return this.m_managedInstance.ModifyExternalObject(document, guid, type, itemToCurveLoopItem, xyz);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(crvLoop, out loops);
+            Toolbox.Convert.Proxy2API(normal, out xyz);
+            return this.m_managedInstance.ModifyExternalObject(document, extId, type, loops, xyz);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -765,9 +618,8 @@ namespace Autodesk.Revit.DB.Steel
         {
             ElementId id = null;
             Document document = null;
-            _api_unpublictype_document.tg_namespace(doc, ref document);
-            id = null;
-            _api_unpublictype_tag_namespace_elementid.tg_namespace(connId, ref id);
+            Toolbox.Convert.Proxy2API(doc, out document);
+            Toolbox.Convert.Proxy2API(connId, out id);
             return this.m_managedInstance.AddConnectionIdRequiringRefresh(document, id);
         }
 

@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB.Steel
         public ISteelElement GetObject(Document doc, Guid uid)
         {
             ISteelElement element = null;
-            _api_unpublictype_tag_steel_isteelelement_isteelelementbase.tg_namespace(m_proxy.GetObject(ToProxy(doc), uid), ref element);
+            Proxy2API(m_proxy.GetObject(ToProxy(doc), uid), out element);
             return element;
         }
 
