@@ -73,11 +73,9 @@ namespace Autodesk.Revit.DB.Steel
         public virtual System.Collections.Generic.IList<System.Guid> GetModifiers([MarshalAs(UnmanagedType.U1)] bool createdByConn)
         {
             System.Collections.Generic.IList<System.Guid> converted = null;
-            // The element's list is converted into the proxy form; the extra null assignment
-            // before the conversion has no effect.
-            System.Collections.Generic.IList<System.Guid> tmp = m_managedInstance.GetModifiers(createdByConn);
-            converted = null;
-            Toolbox.Convert.API2Proxy(tmp, out converted);
+            // The element's list is converted into the proxy form.
+            System.Collections.Generic.IList<System.Guid> modifiers = m_managedInstance.GetModifiers(createdByConn);
+            Toolbox.Convert.API2Proxy(modifiers, out converted);
             return converted;
         }
 
@@ -90,9 +88,8 @@ namespace Autodesk.Revit.DB.Steel
         public virtual System.Collections.Generic.IList<System.Guid> GetConnectionInputIds()
         {
             System.Collections.Generic.IList<System.Guid> converted = null;
-            System.Collections.Generic.IList<System.Guid> tmp = m_managedInstance.GetConnectionInputIds();
-            converted = null;
-            Toolbox.Convert.API2Proxy(tmp, out converted);
+            System.Collections.Generic.IList<System.Guid> inputIds = m_managedInstance.GetConnectionInputIds();
+            Toolbox.Convert.API2Proxy(inputIds, out converted);
             return converted;
         }
 
@@ -152,7 +149,6 @@ namespace Autodesk.Revit.DB.Steel
             // The id is converted before the value, but the element receives both together in a
             // single call.
             Toolbox.Convert.Proxy2API(paramId, out convertedParamId);
-            convertedvalue = null;
             Toolbox.Convert.Proxy2API(value, out convertedvalue);
             return m_managedInstance.SetParameterValue(convertedParamId, convertedvalue);
         }
@@ -243,20 +239,14 @@ namespace Autodesk.Revit.DB.Steel
 
         public virtual System.Guid GetConnectionTypeGuid()
         {
-            System.Guid convertedResult = m_managedInstance.GetConnectionTypeGuid();
-            // Building a new Guid and then assigning to it still returns the element's value
-            // unchanged.
-            System.Guid result = new System.Guid();
-            result = convertedResult;
-            return result;
+            return m_managedInstance.GetConnectionTypeGuid();
         }
 
         public virtual System.Collections.Generic.IList<System.Guid> GetConnectedElementsUids()
         {
             System.Collections.Generic.IList<System.Guid> converted = null;
-            System.Collections.Generic.IList<System.Guid> tmp = m_managedInstance.GetConnectedElementsUids();
-            converted = null;
-            Toolbox.Convert.API2Proxy(tmp, out converted);
+            System.Collections.Generic.IList<System.Guid> uids = m_managedInstance.GetConnectedElementsUids();
+            Toolbox.Convert.API2Proxy(uids, out converted);
             return converted;
         }
 
